@@ -7,6 +7,9 @@ namespace Misc
 	{
 		private void Awake()
 		{
+			// Keeps the managers under this object across scene loads.
+			DontDestroyOnLoad(gameObject);
+
 			// If no scene is loaded : Force Start scene load
 			if (SceneManager.sceneCount == 1)
 			{

@@ -369,6 +369,24 @@ namespace UI.Skins
             SkinsManager.Instance.SelectSkin(_selectedItem.SkinType, _selectedItem.SkinId);
         }
 
+        public void OnUnlockButtonTriggered()
+        {
+            var item = _selectedItem;
+
+            AdManager.instance.ShowRewardedVideo(() =>
+            {
+                var skin = (RewardedVideoSkin) SkinsManager.Instance.GetSkin(item.SkinType, item.SkinId);
+                skin.AddView();
+
+                if (skin.IsUnlocked())
+                {
+                    HideUnlockButton(_detailsFadeDuration);
+                }
+
+                ShowDetails(item);
+            });
+        }
+
 
     }
 }

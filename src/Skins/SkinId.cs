@@ -1,0 +1,10 @@
+namespace Skins
+{
+    public enum SkinId
+    {
+        Default,
+        Red,
+        Blue,
+        Gold
+    }
+}
