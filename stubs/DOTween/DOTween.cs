@@ -138,10 +138,16 @@ namespace DG.Tweening
 
         public static Tweener To(DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration)
         {
-            return new Tweener(null, duration, () =>
+            return To(null, () => getter(), v => setter(v), endValue, duration);
+        }
+
+        /// <summary>Tweens one value of the target from what it is at the start to the end value.</summary>
+        internal static Tweener To(Object target, Func<float> get, Action<float> set, float endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
             {
-                var from = getter();
-                return k => setter(from + (endValue - from) * k);
+                var from = get();
+                return k => set(from + (endValue - from) * k);
             });
         }
 
@@ -171,27 +177,14 @@ namespace DG.Tweening
 
     public static class TweenSettingsExtensions
     {
-        public static T SetEase<T>(this T tween, Ease ease) where T : Tween
-        {
-            tween.ease = ease;
-            return tween;
-        }
+        public static T SetEase<T>(this T tween, Ease ease) where T : Tween => Set(tween, t => t.ease = ease);
+        public static T SetId<T>(this T tween, object id) where T : Tween => Set(tween, t => t.id = id);
+        public static T OnStart<T>(this T tween, TweenCallback action) where T : Tween => Set(tween, t => t.onStart = action);
+        public static T OnComplete<T>(this T tween, TweenCallback action) where T : Tween => Set(tween, t => t.onComplete = action);
 
-        public static T SetId<T>(this T tween, object id) where T : Tween
+        static T Set<T>(T tween, Action<Tween> set) where T : Tween
         {
-            tween.id = id;
-            return tween;
-        }
-
-        public static T OnStart<T>(this T tween, TweenCallback action) where T : Tween
-        {
-            tween.onStart = action;
-            return tween;
-        }
-
-        public static T OnComplete<T>(this T tween, TweenCallback action) where T : Tween
-        {
-            tween.onComplete = action;
+            set(tween);
             return tween;
         }
     }
@@ -209,20 +202,13 @@ namespace DG.Tweening
 
         public static Tweener DOMoveY(this Transform target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                var from = target.position.y;
-                return k => target.position = new Vector3(target.position.x, from + (endValue - from) * k, target.position.z);
-            });
+            return DOTween.To(target, () => target.position.y,
+                y => target.position = new Vector3(target.position.x, y, target.position.z), endValue, duration);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                var from = target.localPosition.x;
-                return k => target.localPosition.x = from + (endValue - from) * k;
-            });
+            return DOTween.To(target, () => target.localPosition.x, x => target.localPosition.x = x, endValue, duration);
         }
 
         public static Tweener DOScale(this Transform target, Vector3 endValue, float duration)
@@ -251,26 +237,17 @@ namespace DG.Tweening
 
         public static Tweener DOFade(this SpriteRenderer target, float endValue, float duration)
         {
-            return Fade(target, () => target.color.a, a => target.color.a = a, endValue, duration);
+            return DOTween.To(target, () => target.color.a, a => target.color.a = a, endValue, duration);
         }
 
         public static Tweener DOFade(this Graphic target, float endValue, float duration)
         {
-            return Fade(target, () => target.color.a, a => target.color.a = a, endValue, duration);
+            return DOTween.To(target, () => target.color.a, a => target.color.a = a, endValue, duration);
         }
 
         public static Tweener DOFade(this CanvasGroup target, float endValue, float duration)
         {
-            return Fade(target, () => target.alpha, a => target.alpha = a, endValue, duration);
-        }
-
-        static Tweener Fade(Object target, Func<float> get, Action<float> set, float endValue, float duration)
-        {
-            return new Tweener(target, duration, () =>
-            {
-                var from = get();
-                return k => set(from + (endValue - from) * k);
-            });
+            return DOTween.To(target, () => target.alpha, a => target.alpha = a, endValue, duration);
         }
     }
 }

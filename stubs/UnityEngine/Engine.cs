@@ -134,16 +134,16 @@ namespace UnityEngine
 
     public static class Application
     {
-        public static bool isEditor = false;
+        public static readonly bool isEditor = false;
     }
 
     public static class Debug
     {
-        public static bool isDebugBuild = false;
+        public static readonly bool isDebugBuild = false;
 
         public static void Log(object message) => Console.WriteLine(message);
 
-        public static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
+        internal static void LogException(Exception exception) => Console.WriteLine("Exception: " + exception);
     }
 
     public static class PlayerPrefs
