@@ -371,6 +371,7 @@ namespace UI.Skins
 
         public void OnUnlockButtonTriggered()
         {
+            // The reward counts one view for the skin that was selected when the video started.
             var item = _selectedItem;
 
             AdManager.instance.ShowRewardedVideo(() =>
