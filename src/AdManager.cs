@@ -136,7 +136,7 @@ public class AdManager : MonoBehaviour {
 		MoPubManager.onRewardedVideoShownEvent += onRewardedVideoSucceed;
 		MoPubManager.onRewardedVideoExpiredEvent += onRewardedVideoExpired;
 		MoPubManager.onRewardedVideoFailedToPlayEvent += onRewardedVideoFailedToPlay;
-		MoPubManager.onRewardedVideoFailedEvent += onRewardedVideoFailedEvent;
+		MoPubManager.onRewardedVideoFailedEvent += onRewardedVideoFailed;
 		MoPubManager.onRewardedVideoClosedEvent += onRewardedVideoClosedEvent;
 		MoPubManager.onRewardedVideoClickedEvent += onRewardedVideoClickedEvent;
 
@@ -156,7 +156,7 @@ public class AdManager : MonoBehaviour {
 		MoPubManager.onRewardedVideoShownEvent -= onRewardedVideoSucceed;
 		MoPubManager.onRewardedVideoExpiredEvent -= onRewardedVideoExpired;
 		MoPubManager.onRewardedVideoFailedToPlayEvent -= onRewardedVideoFailedToPlay;
-		MoPubManager.onRewardedVideoFailedEvent -= onRewardedVideoFailedEvent;
+		MoPubManager.onRewardedVideoFailedEvent -= onRewardedVideoFailed;
 		MoPubManager.onRewardedVideoClosedEvent -= onRewardedVideoClosedEvent;
 		MoPubManager.onRewardedVideoClickedEvent -= onRewardedVideoClickedEvent;
 

@@ -90,9 +90,10 @@ public class JobTests : GameTest
     {
         Host.Start();
         Run("touch", "land 0 0");
-        foreach (var speed in new[] { 60, -60 })
+        foreach (var (speed, jump) in new[] { (60, 0), (-60, 0), (60, 100) })
         {
             Ball.velocity = new Vector2(speed, 0);
+            Ball.transform.position += new Vector3(jump, 0);
             Run("wait 4");
             var copies = Find<Parallax>().gameObject.GetComponentsInChildren<SpriteRenderer>();
             Assert.InRange(copies.Length, 3, 5);
@@ -263,7 +264,8 @@ public class JobTests : GameTest
         MoPubManager.onRewardedVideoExpiredEvent("unit");
         MoPubManager.onRewardedVideoFailedToPlayEvent("unit");
         MoPubManager.onRewardedVideoClosedEvent("unit");
-        Assert.Equal(4, Count("FetchVideos"));
+        MoPubManager.onRewardedVideoFailedEvent("error");
+        Assert.Equal(5, Count("FetchVideos"));
         MoPubManager.onInterstitialFailedEvent("error");
         MoPubManager.onInterstitialExpiredEvent("unit");
         Assert.Equal(3, Count("FetchInterstitials"));
@@ -298,16 +300,21 @@ public class JobTests : GameTest
     public void SkinSelectorScrollsToTappedItemAndShowsItsDetails()
     {
         Host.Start();
+        var red = (RewardedVideoSkin) SkinsManager.Instance.GetSkin(SkinType.Player, SkinId.Red);
+        red.AddView();
+        red.AddView();
         Run("click skins", "wait 1");
         var content = Named("Container").transform;
         Assert.Equal(3, content.gameObject.GetComponentsInChildren<SkinSelectorItemRenderer>().Length);
         Assert.Equal(500, content.localPosition.x);
-        Run("item 2", "wait 1");
+        Run("item 1", "wait 1", "item 2", "wait 1");
         Assert.Equal(-500, content.localPosition.x, 3);
         Assert.Equal("Watch 3 videos to unlock", Named("Instructions").GetComponent<Text>().text);
         Assert.Equal("0/3", Named("Progress").GetComponent<Text>().text);
         Assert.True(Named("Unlock Button").GetComponent<Button>().interactable);
         Assert.False(Named("Use Button").GetComponent<Button>().interactable);
+        Run("click ground", "wait 1");
+        Assert.False(Named("Unlock Button").GetComponent<Button>().interactable);
     }
 
     [Fact]

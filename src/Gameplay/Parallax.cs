@@ -142,7 +142,10 @@ namespace Gameplay
 
 		private void AddNeededItemsAtRight()
 		{
-			// Assumes at least one item remains; if culling emptied the list, this index throws.
+			// When culling emptied the list, the tiling starts again from the camera's left edge.
+			if (_items.Count == 0)
+				AddTerrainAt(_cameraLeft + _itemHalfWidth - _itemPivotX, false);
+
 			GameObject rightItem = _items[_items.Count - 1];
 			if (GetItemRightBorder(rightItem) < _cameraRight)
 			{

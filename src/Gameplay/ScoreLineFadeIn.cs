@@ -30,5 +30,10 @@ namespace Gameplay
 			// Unsubscribes after the first valid touch, so the fade-in happens only once.
 			LeanTouch.OnFingerDown -= FadeIn;
 		}
+
+		private void OnDestroy()
+		{
+			LeanTouch.OnFingerDown -= FadeIn;
+		}
 	}
 }

@@ -31,6 +31,7 @@ namespace mixpanel
       if(request.error != null){
         enabled = true;
       }
+      request.Dispose();
     }
   }
 }

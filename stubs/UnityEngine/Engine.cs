@@ -185,6 +185,8 @@ namespace UnityEngine
             this.url = url;
             Console.WriteLine("WWW " + url);
         }
+
+        public void Dispose() { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]

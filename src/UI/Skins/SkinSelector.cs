@@ -263,17 +263,26 @@ namespace UI.Skins
             {
                 ShowUseButton(_detailsFadeDuration);
             }
+            else
+            {
+                HideUseButton(_detailsFadeDuration);
+            }
 
             // Unlock button
             if (skin is RewardedVideoSkin && !skin.IsUnlocked())
             {
                 ShowUnlockButton(_detailsFadeDuration);
             }
+            else
+            {
+                HideUnlockButton(_detailsFadeDuration);
+            }
 
-            // Default skins show only the buttons; the instructions, progress and footer stay
+            // Default skins show only the buttons; the instructions, progress and footer are
             // hidden.
             if (skin is DefaultSkin)
             {
+                _footer.DOFade(0, _detailsFadeDuration).SetId(TweensId);
                 return;
             }
 
@@ -344,10 +353,11 @@ namespace UI.Skins
 
         private void SelectRendererOfSelectedSkin(SkinType skinType)
         {
-            // Hide use button and footer
+            // Hide use button, unlock button and footer
             _footer.alpha = 0;
-            // Duration 0 hides the button at once, before the first selection fades it back in.
+            // Duration 0 hides the buttons at once, before the first selection fades them back in.
             HideUseButton(0);
+            HideUnlockButton(0);
 
             var skin = SkinsManager.Instance.GetCurrentSkinForType(skinType);
 
