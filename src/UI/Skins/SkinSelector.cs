@@ -224,11 +224,11 @@ namespace UI.Skins
             if (_itemRenderers.Count % 2 == 1)
             {
                 // With 5 items, pageX of 2 pages gives index 0, and -2 pages gives index 4.
-                itemIndex = (int) (_itemRenderers.Count / 2) - Mathf.RoundToInt(pageX / _pageWidth);
+                itemIndex = _itemRenderers.Count / 2 - Mathf.RoundToInt(pageX / _pageWidth);
             }
             else
             {
-                itemIndex = (int)(_itemRenderers.Count / 2) - Mathf.RoundToInt((pageX + _pageWidth/2) / _pageWidth);
+                itemIndex = _itemRenderers.Count / 2 - Mathf.RoundToInt((pageX + _pageWidth/2) / _pageWidth);
             }
 
             SelectItem(_itemRenderers[itemIndex]);
